@@ -33,7 +33,7 @@ public class PlayField : MonoBehaviour
             {
                 if (j % 2 != 1 || i % 2 != 1)
                 {
-                    var ground = Instantiate(GroundPrefab, new Vector3(j, -1, i), Quaternion.identity);
+                    Instantiate(GroundPrefab, new Vector3(j, -1, i), Quaternion.identity);
                     playField[j + i * playFieldSize] = 1;
                 }
                 else
@@ -45,17 +45,17 @@ public class PlayField : MonoBehaviour
 
         for (int i = 0; i < playFieldSize; ++i)
         {
-            var wall1 = Instantiate(WallPrefab, new Vector3(i, -1, playFieldSize), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
-            var wall2 = Instantiate(WallPrefab, new Vector3(i, 0, playFieldSize), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(i, -1, playFieldSize), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(i, 0, playFieldSize), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
         }
 
         for (int i = 0; i < playFieldSize + 1; ++i)
         {
-            var wall1 = Instantiate(WallPrefab, new Vector3(playFieldSize, -1, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
-            var wall2 = Instantiate(WallPrefab, new Vector3(playFieldSize, 0, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(playFieldSize, -1, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(playFieldSize, 0, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
 
-            var wall3 = Instantiate(WallPrefab, new Vector3(-1, -1, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
-            var wall4 = Instantiate(WallPrefab, new Vector3(-1, 0, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(-1, -1, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
+            Instantiate(WallPrefab, new Vector3(-1, 0, i), Quaternion.Euler(new Vector3(0, Random.Range(0, 3) * 360.0f / 4.0f, 0)));
         }
 
         // Rotate Camera

@@ -154,7 +154,7 @@ public class Player : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.LeftControl) || Input.GetKeyDown(KeyCode.RightControl))
         {
-            var bullet = Instantiate(BulletPrefab, transform.position - Vector3.up * 0.2f, transform.rotation);
+            Instantiate(BulletPrefab, transform.position - Vector3.up * 0.2f, transform.rotation);
         }
 
     }
