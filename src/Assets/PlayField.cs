@@ -115,14 +115,12 @@ public class PlayField : MonoBehaviour
 
     public Vector3 GetRandomTile()
     {
-        bool found = false;
-        for (int i = 0; i < 100 && found == false; ++i)
+        for (int i = 0; i < 100; ++i)
         {
             int x = Random.Range(0, playFieldSize);
             int z = Random.Range(0, playFieldSize);
             if (AllowSpawn(x, z))
             {
-                found = true;
                 return new Vector3(x, 10, z);
             }
         }
